@@ -1,0 +1,11 @@
+using System;
+
+namespace ChildAppDomain
+{
+    public interface ITest
+    {
+        AppDomain getMyDomain();
+
+        bool runTest();
+    }
+}
