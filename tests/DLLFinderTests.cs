@@ -70,8 +70,11 @@ namespace Tests
         {
             for (int tries = 0; ; tries++)
             {
-                lock (output) if (output.ToString().Contains(text)) return;
-                Assert.True(tries < 600, "Never printed: " + text + "\n" + output);
+                lock (output)
+                {
+                    if (output.ToString().Contains(text)) return;
+                    Assert.True(tries < 600, "Never printed: " + text + "\n" + output);
+                }
                 Thread.Sleep(100);
             }
         }
