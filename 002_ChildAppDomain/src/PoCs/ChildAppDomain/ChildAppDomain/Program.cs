@@ -19,9 +19,9 @@ namespace ChildAppDomain
 
             //Load spoofing code into child domain
             childAppDomain.Load("SimulatedTestLibrary");
-            System.Runtime.Remoting.ObjectHandle handler =
+            System.Runtime.Remoting.ObjectHandle handle =
                 childAppDomain.CreateInstance("SimulatedTestLibrary", "ChildAppDomain.CodeSpoofer");
-            object testObject = handler.Unwrap();
+            object testObject = handle.Unwrap();
 
             //Cast code back to interface ITest for type-safety
             ITest test = (ITest)testObject; 
